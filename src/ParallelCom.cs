@@ -223,7 +223,7 @@ public class ParallelCom : MonoBehaviour
         {
             // The text is parsed as one decimal byte value, 0 to 255.
             byte[] bytearray = { byte.Parse(inputConsole.text) };
-            mainWindow.writeOnConsole(inputConsole.text);
+            conexionMainWindow.writeOnConsole(inputConsole.text);
             uint numBytesWritten = 0;
             myFtdiDevice.Write(bytearray, bytearray.Length, ref numBytesWritten);
             inputConsole.text = "";
