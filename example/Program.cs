@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Plays the Unity player's part: builds the scene as the editor would, sends Awake and Start,
-/// then presses the buttons that the commands read from standard input name.
-/// </summary>
+// Plays the Unity player: builds the scene as the editor would, sends Awake and Start, then
+// presses the buttons that standard input names.
 public class Scene
 {
     public List<GameObject> objects = new List<GameObject>();
@@ -15,6 +13,7 @@ public class Scene
     public MainWindow mainWindow;
     public ParallelCom parallelCom;
     public Xploit xploit;
+    public WebManager webManager;
     public ToggleTextChanger toggle;
     public bool quit;
 
@@ -51,6 +50,14 @@ public class Scene
         scene.parallelCom.loader = scene.loader;
         scene.parallelCom.blocker = scene.blocker;
 
+        scene.webManager = scene.blocker.AddComponent<WebManager>();
+        scene.webManager.popUpPrefab = scene.popUpPrefab;
+        scene.webManager.popUpParent = scene.canvas;
+        scene.webManager.inputSubject = scene.add("InputSubject").AddComponent<InputField>();
+        scene.webManager.inputEmail = scene.add("InputEmail").AddComponent<InputField>();
+        scene.webManager.conexionXploit = scene.xploit;
+        scene.webManager.smtpHost = "localhost";
+
         GameObject label = scene.add("ToggleLabel");
         label.AddComponent<Text>();
         scene.toggle = label.AddComponent<ToggleTextChanger>();
@@ -86,7 +93,6 @@ public class Scene
         return GameObject.FindWithTag("PopUp")?.GetComponent<PopUpGenerator>();
     }
 
-    /// <summary>One command line: the button that it names is pressed, if it can be.</summary>
     public void command(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -99,13 +105,13 @@ public class Scene
         switch (name)
         {
             case "async":
-                press(mainWindow.asyncBitBang, mainWindow.asynchronousBitBangModeButton);
+                mainWindow.asynchronousBitBangModeButton();
                 break;
             case "sync":
-                press(mainWindow.syncBitbang, mainWindow.synchronousBitBangModebutton);
+                mainWindow.synchronousBitBangModebutton();
                 break;
             case "reset":
-                press(mainWindow.resetMode, mainWindow.resetModeButton);
+                mainWindow.resetModeButton();
                 break;
             case "write":
                 parallelCom.inputConsole.text = words.Length > 1 ? words[1] : "";
@@ -117,24 +123,20 @@ public class Scene
             case "close":
                 popUp()?.closeApp();
                 break;
+            case "request":
+                webManager.inputSubject.text = words.Length > 1 ? words[1] : "";
+                webManager.inputEmail.text = words.Length > 2 ? words[2] : "";
+                webManager.sendRequestButton();
+                break;
+            case "contact":
+                webManager.contactUS();
+                break;
             case "quit":
                 mainWindow.closeApp();
                 break;
             default:
-                Console.WriteLine("commands: async, sync, reset, write N, ok, close, quit");
+                Console.WriteLine("unknown command");
                 break;
-        }
-    }
-
-    void press(Button button, Action handler)
-    {
-        if (button.interactable)
-        {
-            handler();
-        }
-        else
-        {
-            Console.WriteLine("refused: the button is disabled");
         }
     }
 
@@ -149,7 +151,6 @@ public class Scene
 
 public static class Program
 {
-    /// <summary>Optional argument: the display, WIDTHxHEIGHT (default 1920x1080).</summary>
     public static void Main(string[] args)
     {
         string[] display = (args.Length > 0 ? args[0] : "1920x1080").Split('x');

@@ -9,6 +9,11 @@ public class WebManager : MonoBehaviour
     public Transform popUpParent;
     //PopUp Manager
     public PopUpGenerator conexionPopUpGenerator;
+    //Blocker's request form
+    public InputField inputSubject;
+    public InputField inputEmail;
+    public Xploit conexionXploit;
+    public string smtpHost = "mail.vendor.example";
 
     /// <summary>
     /// Sends the activation request over SMTP. A pop-up always follows, with a confirmation on
@@ -26,7 +31,7 @@ public class WebManager : MonoBehaviour
             mail.Subject = "Request Parallel to USB silence sent by :: Subject[" + idSubject + "]Email [" + email + "]";
             mail.Body = "Serial PC. :: ID [" + mac + "]\r\n[" + idSubject + "]\r\n[" + email + "]\r\n";
 
-            SmtpClient smtp = new SmtpClient("mail.vendor.example");
+            SmtpClient smtp = new SmtpClient(smtpHost);
             // Port 587 with EnableSsl upgrades the connection via STARTTLS. Send is synchronous,
             // so the UI waits until it completes or fails.
             smtp.Port = 587;
@@ -48,6 +53,11 @@ public class WebManager : MonoBehaviour
 
         }
         
+    }
+
+    public void sendRequestButton()
+    {
+        sendARequest(inputSubject.text, inputEmail.text, conexionXploit.getMacAddress());
     }
 
     public void contactUS() {

@@ -33,7 +33,7 @@ public class Xploit : MonoBehaviour
     }
 
     // The machine id: the MAC of the first network interface that isn't loopback.
-    string getMacAddress()
+    public string getMacAddress()
     {
         foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
         {

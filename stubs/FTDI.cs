@@ -38,11 +38,11 @@ namespace FTD2XX_NET
         public class FT_DEVICE_INFO_NODE
         {
             public uint Flags;
-            public string Type = "USB to parallel (stand-in)";
+            public string Type = "stand-in";
             public uint ID;
             public uint LocId;
             public string SerialNumber;
-            public string Description = "USB to parallel adapter (stand-in)";
+            public string Description = "stand-in adapter";
         }
 
         public class FT_EXCEPTION : Exception
@@ -116,7 +116,7 @@ namespace FTD2XX_NET
             return ifOpen();
         }
 
-        /// <summary>In a bit-bang mode each call samples the pins into the receive queue.</summary>
+        // In a bit-bang mode each call samples the pins into the receive queue.
         public FT_STATUS GetRxBytesAvailable(ref uint rxQueue)
         {
             if (IsOpen && mode != 0x00)
@@ -138,7 +138,7 @@ namespace FTD2XX_NET
             return ifOpen();
         }
 
-        /// <summary>In a bit-bang mode the last byte written stands on the pins.</summary>
+        // In a bit-bang mode the last byte written stands on the pins.
         public FT_STATUS Write(byte[] dataBuffer, int numBytesToWrite, ref uint numBytesWritten)
         {
             if (IsOpen && mode != 0x00 && numBytesToWrite > 0)

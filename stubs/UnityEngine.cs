@@ -13,30 +13,24 @@ namespace UnityEngine
     {
         public string name;
 
-        /// <summary>
-        /// Copies the prefab and its components; references among them point at the copies.
-        /// The copy joins the live scene.
-        /// </summary>
+        // The copy's references among its components point at the copies; it joins the scene.
         public static GameObject Instantiate(GameObject original, Transform parent)
         {
             GameObject copy = (GameObject)original.MemberwiseClone();
             copy.components = original.components.ConvertAll(c => (Component)c.MemberwiseClone());
             foreach (Component component in copy.components)
             {
-                for (Type type = component.GetType(); type != typeof(Object); type = type.BaseType)
+                foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    object value = field.GetValue(component);
+                    int index = original.components.IndexOf(value as Component);
+                    if (value == original)
                     {
-                        object value = field.GetValue(component);
-                        int index = original.components.IndexOf(value as Component);
-                        if (value == original)
-                        {
-                            field.SetValue(component, copy);
-                        }
-                        else if (index >= 0)
-                        {
-                            field.SetValue(component, copy.components[index]);
-                        }
+                        field.SetValue(component, copy);
+                    }
+                    else if (index >= 0)
+                    {
+                        field.SetValue(component, copy.components[index]);
                     }
                 }
             }
@@ -67,7 +61,7 @@ namespace UnityEngine
             Console.WriteLine(message);
         }
 
-        /// <summary>Runs the coroutine through; WaitForSeconds waits.</summary>
+        // Runs the coroutine through; WaitForSeconds waits.
         public void StartCoroutine(IEnumerator routine)
         {
             while (routine.MoveNext())
@@ -82,7 +76,7 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        /// <summary>The live objects of the loaded scene; the host sets it, prefabs are not in it.</summary>
+        // The live objects, set by the host; prefabs are not in it.
         public static List<GameObject> scene = new List<GameObject>();
         public string tag;
         internal List<Component> components = new List<Component>();
@@ -120,7 +114,6 @@ namespace UnityEngine
             return scene.Find(g => g.tag == tag && g.activeSelf);
         }
 
-        /// <summary>Calls the method of that name, private ones too, on each component that has it.</summary>
         public void SendMessage(string methodName)
         {
             foreach (Component component in components)
@@ -154,8 +147,7 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r, g, b, a;
-        public static readonly Color white = new Color { r = 1f, g = 1f, b = 1f, a = 1f };
+        public static readonly Color white;
     }
 
     public struct Resolution
@@ -165,7 +157,7 @@ namespace UnityEngine
 
     public static class Screen
     {
-        /// <summary>The display, set by the host.</summary>
+        // The display, set by the host.
         public static Resolution currentResolution;
         public static int width, height;
         public static bool fullScreen;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using FTD2XX_NET;
 using UnityEngine;
@@ -166,5 +167,28 @@ public class JobTests : IDisposable
         Assert.Equal("ON", label.text);
         scene.toggle.ToggleText(false);
         Assert.Equal("OFF", label.text);
+    }
+
+    [Fact]
+    public void requestMailsTheVendorOrReportsNoConnection()
+    {
+        string maildir = Path.Combine(Environment.GetEnvironmentVariable("MAILDIR"), "new");
+        string[] before = Directory.Exists(maildir) ? Directory.GetFiles(maildir) : new string[0];
+        scene.command("request 42 me@example.org");
+        Assert.StartsWith("Your E-Mail Has been sent.", scene.popUp().message.text);
+        string mail = File.ReadAllText(Assert.Single(Directory.GetFiles(maildir).Except(before))).Replace("\r", "").Replace("\n ", " ");
+        Assert.Contains("Subject: Request Parallel to USB silence sent by :: Subject[42]Email [me@example.org]", mail);
+        Assert.Contains("ID [" + scene.xploit.getMacAddress() + "]", mail);
+        scene.command("ok");
+
+        scene.webManager.smtpHost = "127.0.0.2";
+        scene.command("request 42 me@example.org");
+        Assert.StartsWith("No internet connection.", scene.popUp().message.text);
+    }
+
+    [Fact]
+    public void contactOpensTheVendorsContactPage()
+    {
+        Assert.Equal("http://vendor.example/contact.php", output(() => scene.command("contact")).Trim());
     }
 }
