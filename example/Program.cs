@@ -160,10 +160,9 @@ public static class Program
         scene.show();
         scene.send("Start");
         scene.show();
-        string line;
         while (!scene.quit)
         {
-            line = Console.ReadLine() ?? "quit";
+            string line = Console.ReadLine() ?? "quit";
             try
             {
                 scene.command(line);
