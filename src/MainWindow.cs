@@ -60,10 +60,14 @@ public class MainWindow : MonoBehaviour
 
     /// <summary>
     /// Mode 0x01 is asynchronous bit-bang. All three buttons are re-enabled before the pressed one
-    /// is disabled, so only the active mode stays unclickable.
+    /// is disabled, so only the active mode stays unclickable; a mode that fails to set leaves the
+    /// buttons and setMode's error as they are.
     /// </summary>
     public void asynchronousBitBangModeButton() {
-        conexionParallelCom.setMode(0x01);
+        if (!conexionParallelCom.setMode(0x01))
+        {
+            return;
+        }
         setMessage("Reseting... \r\n>Asynchronous Bit Bang MODE Complete...\r\n>device ready...\r\n>--No error", Color.white);
         redAndActiveButtons();
         asyncBitBang.interactable = false;
@@ -73,7 +77,10 @@ public class MainWindow : MonoBehaviour
     }
 
     public void synchronousBitBangModebutton() {
-        conexionParallelCom.setMode(0x04);
+        if (!conexionParallelCom.setMode(0x04))
+        {
+            return;
+        }
         setMessage("Reseting... \r\n>Synchronous Bit Bang MODE Complete...\r\n>device ready...\r\n>--No Error", Color.white);
         redAndActiveButtons();
         syncBitbang.interactable = false;
@@ -83,7 +90,10 @@ public class MainWindow : MonoBehaviour
 
     public void resetModeButton()
     {
-        conexionParallelCom.setMode(0x00);
+        if (!conexionParallelCom.setMode(0x00))
+        {
+            return;
+        }
         setMessage("Reset MODE Complete...", Color.white);
         redAndActiveButtons();
         resetMode.interactable = false;

@@ -173,8 +173,9 @@ public class ParallelCom : MonoBehaviour
 
 
         uint numBytesAvailable = 0;
-        // Polls every 10 ms until at least four bytes are queued; a status error ends the loop
-        // early.
+        // Polls every 10 ms, for at most the 5-second read timeout, until at least four bytes are
+        // queued; a status error ends the loop early.
+        int pollsLeft = 500;
         do
         {
             // Check the receive buffer
@@ -188,7 +189,7 @@ public class ParallelCom : MonoBehaviour
 
             // Sleep for a bit to let the input buffer fill up
             System.Threading.Thread.Sleep(10);
-        } while (numBytesAvailable < dataToWrite.Length);
+        } while (numBytesAvailable < dataToWrite.Length && --pollsLeft > 0);
 
         // Now read the data back from the device
         // Note that the Read method is overloaded, so can read string or byte array data
@@ -219,10 +220,10 @@ public class ParallelCom : MonoBehaviour
     public void testWrite()
     {
 
-        if (inputConsole.text != "")
+        if (inputConsole.text != "" && byte.TryParse(inputConsole.text, out byte value))
         {
-            // The text is parsed as one decimal byte value, 0 to 255.
-            byte[] bytearray = { byte.Parse(inputConsole.text) };
+            // The text is parsed as one decimal byte value, 0 to 255; other text writes nothing.
+            byte[] bytearray = { value };
             conexionMainWindow.writeOnConsole(inputConsole.text);
             uint numBytesWritten = 0;
             myFtdiDevice.Write(bytearray, bytearray.Length, ref numBytesWritten);
@@ -244,19 +245,24 @@ public class ParallelCom : MonoBehaviour
         
     }
 
-    public void setMode(byte mode) {
+    // Returns whether the mode was set; on a failure the console shows the error.
+    public bool setMode(byte mode) {
         try
         {
             // All pins stay outputs and only the mode changes: MainWindow passes 0x00 for reset,
             // 0x01 for async and 0x04 for sync.
             ftStatus = myFtdiDevice.SetBitMode(0xFF, mode);
-
+            if (ftStatus != FTDI.FT_STATUS.FT_OK)
+            {
+                conexionMainWindow.setMessage(ftStatus + "\r\n>--Error(1)", Color.white);
+            }
         }
         catch (FTDI.FT_EXCEPTION e)
         {
             conexionMainWindow.setMessage(e+"\r\n>--Error(1)", Color.white);
+            return false;
         }
-
+        return ftStatus == FTDI.FT_STATUS.FT_OK;
 
 
 

@@ -95,9 +95,13 @@ public class JobTests : IDisposable
     [Fact]
     public void modeButtonsSetTheDeviceModeAndDisableOnlyThePressedButton()
     {
+        Button[] buttons = { scene.mainWindow.asyncBitBang, scene.mainWindow.syncBitbang, scene.mainWindow.resetMode };
+        scene.command("async");
+        Assert.EndsWith(">--Error(1)", console);
+        Assert.All(buttons, b => Assert.True(b.interactable));
+
         openAdapter();
         FieldInfo mode = typeof(FTDI).GetField("mode", BindingFlags.Instance | BindingFlags.NonPublic);
-        Button[] buttons = { scene.mainWindow.asyncBitBang, scene.mainWindow.syncBitbang, scene.mainWindow.resetMode };
         foreach ((string command, int expected, int pressed) in new[] { ("sync", 0x04, 1), ("reset", 0x00, 2), ("async", 0x01, 0) })
         {
             scene.command(command);
