@@ -213,8 +213,8 @@ public class ParallelCom : MonoBehaviour
         GameObject popUp = Instantiate(popUpPrefab, popUpParent);
         popUp.GetComponent<PopUpGenerator>().passData(messageCaught, true, Xploit.NONE_BUTTON, "");
         // Reset after parenting so the pop-up sits centred at unit scale.
-        popUp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-        popUp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+        popUp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+        popUp.GetComponent<RectTransform>().localScale = Vector3.one;
     }
 
     public void testWrite()

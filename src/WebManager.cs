@@ -41,15 +41,15 @@ public class WebManager : MonoBehaviour
 
             GameObject popUp = Instantiate(popUpPrefab, popUpParent);
             popUp.GetComponent<PopUpGenerator>().passData("Your E-Mail Has been sent. Please wait for the validation email. After that, this software will be available for any use.", true, Xploit.NONE_BUTTON, "");
-            popUp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-            popUp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            popUp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            popUp.GetComponent<RectTransform>().localScale = Vector3.one;
         }
         catch (System.Exception ex) {
             print("Error enviando mensaje " + ex);
             GameObject popUp = Instantiate(popUpPrefab, popUpParent);
             popUp.GetComponent<PopUpGenerator>().passData("No internet connection. Please close the application and try again", true, Xploit.NONE_BUTTON, "");
-            popUp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-            popUp.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            popUp.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            popUp.GetComponent<RectTransform>().localScale = Vector3.one;
 
         }
         
