@@ -1,3 +1,4 @@
+using FTD2XX_NET;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -59,12 +60,11 @@ public class MainWindow : MonoBehaviour
     }
 
     /// <summary>
-    /// Mode 0x01 is asynchronous bit-bang. All three buttons are re-enabled before the pressed one
-    /// is disabled, so only the active mode stays unclickable; a mode that fails to set leaves the
-    /// buttons and setMode's error as they are.
+    /// All three buttons are re-enabled before the pressed one is disabled, so only the active mode
+    /// stays unclickable; a mode that fails to set leaves the buttons and setMode's error as they are.
     /// </summary>
     public void asynchronousBitBangModeButton() {
-        if (!conexionParallelCom.setMode(0x01))
+        if (!conexionParallelCom.setMode(FTDI.FT_BIT_MODES.FT_BIT_MODE_ASYNC_BITBANG))
         {
             return;
         }
@@ -77,7 +77,7 @@ public class MainWindow : MonoBehaviour
     }
 
     public void synchronousBitBangModebutton() {
-        if (!conexionParallelCom.setMode(0x04))
+        if (!conexionParallelCom.setMode(FTDI.FT_BIT_MODES.FT_BIT_MODE_SYNC_BITBANG))
         {
             return;
         }
@@ -90,7 +90,7 @@ public class MainWindow : MonoBehaviour
 
     public void resetModeButton()
     {
-        if (!conexionParallelCom.setMode(0x00))
+        if (!conexionParallelCom.setMode(FTDI.FT_BIT_MODES.FT_BIT_MODE_RESET))
         {
             return;
         }

@@ -163,7 +163,7 @@ public class ParallelCom : MonoBehaviour
         // Only its length is used: the poll below waits for at least four received bytes.
         string dataToWrite = "Oops";
         // Set the Bit Mode for the device
-        ftStatus = myFtdiDevice.SetBitMode(0xFF, 0x01);
+        ftStatus = myFtdiDevice.SetBitMode(0xFF, FTDI.FT_BIT_MODES.FT_BIT_MODE_ASYNC_BITBANG);
 
         if (ftStatus != FTDI.FT_STATUS.FT_OK)
         {
@@ -249,8 +249,7 @@ public class ParallelCom : MonoBehaviour
     public bool setMode(byte mode) {
         try
         {
-            // All pins stay outputs and only the mode changes: MainWindow passes 0x00 for reset,
-            // 0x01 for async and 0x04 for sync.
+            // All pins stay outputs and only the mode changes.
             ftStatus = myFtdiDevice.SetBitMode(0xFF, mode);
             if (ftStatus != FTDI.FT_STATUS.FT_OK)
             {

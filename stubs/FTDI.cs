@@ -35,6 +35,13 @@ namespace FTD2XX_NET
             public const ushort FT_FLOW_RTS_CTS = 1;
         }
 
+        public class FT_BIT_MODES
+        {
+            public const byte FT_BIT_MODE_RESET = 0x00;
+            public const byte FT_BIT_MODE_ASYNC_BITBANG = 0x01;
+            public const byte FT_BIT_MODE_SYNC_BITBANG = 0x04;
+        }
+
         public class FT_DEVICE_INFO_NODE
         {
             public uint Flags;
@@ -119,7 +126,7 @@ namespace FTD2XX_NET
         // In a bit-bang mode each call samples the pins into the receive queue.
         public FT_STATUS GetRxBytesAvailable(ref uint rxQueue)
         {
-            if (IsOpen && mode != 0x00)
+            if (IsOpen && mode != FT_BIT_MODES.FT_BIT_MODE_RESET)
             {
                 received.Enqueue(pins);
             }
@@ -141,7 +148,7 @@ namespace FTD2XX_NET
         // In a bit-bang mode the last byte written stands on the pins.
         public FT_STATUS Write(byte[] dataBuffer, int numBytesToWrite, ref uint numBytesWritten)
         {
-            if (IsOpen && mode != 0x00 && numBytesToWrite > 0)
+            if (IsOpen && mode != FT_BIT_MODES.FT_BIT_MODE_RESET && numBytesToWrite > 0)
             {
                 pins = dataBuffer[numBytesToWrite - 1];
             }
