@@ -108,9 +108,9 @@ public class MainWindow : MonoBehaviour
     
     }
 
-    public void writeOnConsole(string messagen)
+    public void writeOnConsole(string message)
     {
-        setMessage("> " + messagen, Color.white);      
+        setMessage("> " + message, Color.white);      
     }
 
     public void setMessage(string myMessage, Color messageColor)

@@ -6,7 +6,7 @@ public class PopUpGenerator : MonoBehaviour
     public Text message;
     public Button ok, closeNow;
 
-    private int actionManager;
+    private int buttonAction;
     private string param;
 
     public void passData(string message, bool active, int buttonAction, string param) {
@@ -21,7 +21,7 @@ public class PopUpGenerator : MonoBehaviour
             closeNow.interactable = !active;
 
         }
-        actionManager = buttonAction;
+        this.buttonAction = buttonAction;
         this.param = param;
     
     }
@@ -33,13 +33,13 @@ public class PopUpGenerator : MonoBehaviour
         Destroy(GameObject.FindWithTag("PopUp"));
         // GO_PAGE opens param as a URL and then quits, ONLY_QUIT just quits, and any other action
         // only closes.
-        if (actionManager == Xploit.GO_PAGE) {
+        if (buttonAction == Xploit.GO_PAGE) {
             Application.OpenURL(param);
             Application.Quit();
 
         }
 
-        if (actionManager == Xploit.ONLY_QUIT)
+        if (buttonAction == Xploit.ONLY_QUIT)
         {
 
             Application.Quit();
