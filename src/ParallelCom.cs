@@ -89,11 +89,11 @@ public class ParallelCom : MonoBehaviour
                 messageCaught = "Device Type: " + ftdiDeviceList[i].Type.ToString();
                 print("ID: " + string.Format("{0:x}", ftdiDeviceList[i].ID));
                 print("Location ID: " + string.Format("{0:x}", ftdiDeviceList[i].LocId));                
-                print("Serial Number: " + ftdiDeviceList[i].SerialNumber.ToString());
-                print("Description: " + ftdiDeviceList[i].Description.ToString());
+                print("Serial Number: " + ftdiDeviceList[i].SerialNumber);
+                print("Description: " + ftdiDeviceList[i].Description);
                 print("_________________________________________________________");
                 // Each device overwrites the console, so only the last listed serial stays shown.
-                conexionMainWindow.setMessage(">Status Port: OK...\r\nPort opened successfully\r\nSerial: "+ ftdiDeviceList[i].SerialNumber.ToString(), Color.white);
+                conexionMainWindow.setMessage(">Status Port: OK...\r\nPort opened successfully\r\nSerial: "+ ftdiDeviceList[i].SerialNumber, Color.white);
             }
 
             // Replaces the per-device type text. Each later step that fails overwrites it in turn,
