@@ -135,15 +135,8 @@ namespace UnityEngine
 
     public struct Vector3
     {
-        public static readonly Vector3 zero = new Vector3(0f, 0f, 0f), one = new Vector3(1f, 1f, 1f);
+        public static readonly Vector3 zero, one = new Vector3 { x = 1f, y = 1f, z = 1f };
         public float x, y, z;
-
-        public Vector3(float x, float y, float z)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-        }
     }
 
     public struct Color
